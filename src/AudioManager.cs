@@ -21,9 +21,8 @@ public class AudioManager : MonoBehaviour
         }
         else
         {
-            // Destroy takes effect at frame end, so this duplicate still runs the setup below on
-            // its own object.
             Destroy(gameObject);
+            return;
         }
 
         DontDestroyOnLoad(gameObject);

@@ -63,7 +63,7 @@ public class PlayerScript : MonoBehaviour
         {
             isGrounded=Physics2D.OverlapCircle(groundCheck.position, checkRadius, (int)whatIsGround);
 
-            moveInput = Input.GetAxis("Horizontal");
+            moveInput = isdead ? 0 : Input.GetAxis("Horizontal");
             // Only horizontal velocity is set so gravity and jumps keep the vertical part.
             rb.velocity = new Vector2(moveInput * speed, rb.velocity.y);
 
@@ -83,7 +83,7 @@ public class PlayerScript : MonoBehaviour
             }
 
 
-            if(isGrounded && Input.GetKeyDown(KeyCode.Space))
+            if(isGrounded && !isdead && Input.GetKeyDown(KeyCode.Space))
             {
                 // Replaces the whole velocity, so horizontal speed is zero until the next frame's
                 // input.
@@ -129,7 +129,7 @@ public class PlayerScript : MonoBehaviour
             // The foot circle stomps the first enemy found and bounces the player up by jumpForce.
             hitInfo = Physics2D.OverlapCircle(footDamage.position,hitcheckRadius, (int)whatIsBox); 
             Collider2D col= Physics2D.OverlapCircle(footDamage.position,hitcheckRadius, (int)whatIsBox);         
-            if(hitInfo)
+            if(hitInfo && !isdead)
             {
                 if(col.CompareTag("Enemy"))
                 {

@@ -36,7 +36,7 @@ public static class Host
         held = new HashSet<KeyCode>(keys);
         List<MonoBehaviour> fresh = Behaviours().Where(awoken.Add).ToList();
         fresh.ForEach(b => Send(b, "Awake"));
-        fresh.ForEach(b => Send(b, "Start"));
+        fresh.Where(b => !dying.Contains(b.gameObject)).ToList().ForEach(b => Send(b, "Start"));
         Physics2D.Step();
         Send("Update");
         Time.time += Time.deltaTime;

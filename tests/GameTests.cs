@@ -163,8 +163,10 @@ public class GameTests
     {
         Play("1 Space", "15", "117 RightArrow", "241");
         AudioManager first = AudioManager.instance;
-        Assert.True(Flag(Player, "dead"));
-        Play("60");
+        Vector3 position = Player.transform.position;
+        Play("35 RightArrow Space");
+        Assert.True(Flag(Player, "dead") && Player.transform.position.Equals(position));
+        Play("25");
         Assert.True(Health == 3 && Menu(true) && Player.transform.position.x == 0);
         Assert.Same(first, Host.objects.Select(o => o.GetComponent<AudioManager>()).Single(a => a));
     }
