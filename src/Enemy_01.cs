@@ -40,7 +40,7 @@ public class Enemy_01 : MonoBehaviour
        
         // No rail below the probe means the edge is reached; yaw turns 180 so Translate along
         // local right reverses.
-        RaycastHit2D groundInfo = Physics2D.Raycast(groundDetection.position, Vector3.down, distance, (int)whatIstheRails);
+        RaycastHit2D groundInfo = Physics2D.Raycast(groundDetection.position, Vector3.down, distance, whatIstheRails);
 
         if (groundInfo.collider == false)
         {
@@ -57,8 +57,8 @@ public class Enemy_01 : MonoBehaviour
         }
 
 
-        hitInfo = Physics2D.OverlapCircle(hitsPherePosition.position, hitRadius, (int)whatIsPlayer);
-        Collider2D col = Physics2D.OverlapCircle(hitsPherePosition.position, hitRadius, (int)whatIsPlayer);        
+        hitInfo = Physics2D.OverlapCircle(hitsPherePosition.position, hitRadius, whatIsPlayer);
+        Collider2D col = Physics2D.OverlapCircle(hitsPherePosition.position, hitRadius, whatIsPlayer);        
 
 
         if (hitInfo)

@@ -61,7 +61,7 @@ public class PlayerScript : MonoBehaviour
     {
         if(gameMagerScript.startGame==true)
         {
-            isGrounded=Physics2D.OverlapCircle(groundCheck.position, checkRadius, (int)whatIsGround);
+            isGrounded=Physics2D.OverlapCircle(groundCheck.position, checkRadius, whatIsGround);
 
             moveInput = isdead ? 0 : Input.GetAxis("Horizontal");
             // Only horizontal velocity is set so gravity and jumps keep the vertical part.
@@ -127,8 +127,8 @@ public class PlayerScript : MonoBehaviour
 
 
             // The foot circle stomps the first enemy found and bounces the player up by jumpForce.
-            hitInfo = Physics2D.OverlapCircle(footDamage.position,hitcheckRadius, (int)whatIsBox); 
-            Collider2D col= Physics2D.OverlapCircle(footDamage.position,hitcheckRadius, (int)whatIsBox);         
+            hitInfo = Physics2D.OverlapCircle(footDamage.position,hitcheckRadius, whatIsBox); 
+            Collider2D col= Physics2D.OverlapCircle(footDamage.position,hitcheckRadius, whatIsBox);         
             if(hitInfo && !isdead)
             {
                 if(col.CompareTag("Enemy"))
