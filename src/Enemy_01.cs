@@ -23,7 +23,7 @@ public class Enemy_01 : MonoBehaviour
     Animator anim;
     Rigidbody2D rb;
     bool dead;
-    float deathtTime;
+    float deathTime;
 
     void Start()
     {
@@ -96,10 +96,10 @@ public class Enemy_01 : MonoBehaviour
 
             dead=true;
             
-            deathtTime += Time.deltaTime;
+            deathTime += Time.deltaTime;
 
 
-            if(deathtTime>=0.95f)
+            if(deathTime>=0.95f)
             {
                  Destroy(gameObject);
             }

@@ -42,7 +42,7 @@ public class PlayerScript : MonoBehaviour
     public float invincibilityTime;
 
     public GameObject mygameManager;
-    Game_Manager gameMagerScript;
+    Game_Manager gameManagerScript;
 
     public bool isdead;
     float restartTime;
@@ -54,12 +54,12 @@ public class PlayerScript : MonoBehaviour
 
         anim=GetComponent<Animator>();
 
-        gameMagerScript=mygameManager.GetComponent<Game_Manager>();
+        gameManagerScript=mygameManager.GetComponent<Game_Manager>();
     }
 
     void Update()
     {
-        if(gameMagerScript.startGame==true)
+        if(gameManagerScript.startGame==true)
         {
             isGrounded=Physics2D.OverlapCircle(groundCheck.position, checkRadius, whatIsGround);
 
