@@ -70,7 +70,7 @@ public class PlayerScript : MonoBehaviour
 
             // Vertical speed picks the animation: above zero is rising, below is falling, zero
             // keeps the last state.
-            float moveSpeed =rb.velocity.y;
+            float verticalSpeed =rb.velocity.y;
 
 
             if(facingRight==false && moveInput > 0)
@@ -92,12 +92,12 @@ public class PlayerScript : MonoBehaviour
             }  
             if(!isGrounded)
             {
-                if(moveSpeed>0)
+                if(verticalSpeed>0)
                 {
                     isJumping=true;
                     isfalling=false;
 
-                }else if(moveSpeed<0)
+                }else if(verticalSpeed<0)
                 {
                     isfalling=true;
                     isJumping=false;
